@@ -86,7 +86,7 @@ namespace RevisionManagement
             string sErrMsg = string.Empty;
             DataSet RoTempDataSet = new DataSet();
             SQL[0] = "*, SELECT USE_MINOR_FIRST_APPROVAL_ONLY, CAN_CHANGE_REV_IN_ORDER FROM SYS_CONFIG";
-            SQL[1] = "*, SELECT USE_MINOR_TILL_FIRST_APPROVAL FROM ORDER_MASTER WHERE ORDER_ID = " + OrderID;
+            SQL[1] = "*, SELECT USE_MINOR_FIRST_APPROVAL_ONLY FROM ORDER_MASTER WHERE ORDER_ID = " + OrderID;
             SQL[2] = "*, SELECT DESCR,CASE WHEN CD.REV_SERIES_ID IS  NULL THEN 0 ELSE 1 END IS_DEFAULT, USE_MINOR " +
                      " FROM REV_SERIES_HDR_MST RHM LEFT OUTER JOIN CONFIG_DOC CD " +
                      " ON RHM.REV_SERIES_ID= CD.REV_SERIES_ID WHERE  RHM.REV_SERIES_ID= " + RevisionSeriesID;
@@ -122,7 +122,7 @@ namespace RevisionManagement
             }
 
             if (RoTempDataSet.Tables[1].Rows.Count > 0) IsProjectWiseSettingsApplied = true;
-            if (IsProjectWiseSettingsApplied) chkUseMinorForFirstRevOnly.Checked = RoTempDataSet.Tables[1].Rows[0]["USE_MINOR_TILL_FIRST_APPROVAL"].ToString().Equals("1");
+            if (IsProjectWiseSettingsApplied) chkUseMinorForFirstRevOnly.Checked = RoTempDataSet.Tables[1].Rows[0]["USE_MINOR_FIRST_APPROVAL_ONLY"].ToString().Equals("1");
             else chkUseMinorForFirstRevOnly.CheckState = CheckState.Indeterminate;
 
             if (!UseMinor) chkUseMinorForFirstRevOnly.CheckState = CheckState.Indeterminate;
@@ -171,8 +171,8 @@ namespace RevisionManagement
                 DataSet oDsRevSeriesMapping = new DataSet();
                 
                 if (!IsProjectWiseSettingsApplied)
-                     SQL[0] = "INSERT INTO ORDER_MASTER (ORDER_ID, USE_MINOR_TILL_FIRST_APPROVAL) VALUES (" + OrderID + ", " + (chkUseMinorForFirstRevOnly.Checked ? 1 : 0) + ")";
-                else SQL[0] = "UPDATE ORDER_MASTER SET USE_MINOR_TILL_FIRST_APPROVAL = " + (chkUseMinorForFirstRevOnly.Checked ? 1 : 0) + " WHERE ORDER_ID = " + OrderID;
+                     SQL[0] = "INSERT INTO ORDER_MASTER (ORDER_ID, USE_MINOR_FIRST_APPROVAL_ONLY) VALUES (" + OrderID + ", " + (chkUseMinorForFirstRevOnly.Checked ? 1 : 0) + ")";
+                else SQL[0] = "UPDATE ORDER_MASTER SET USE_MINOR_FIRST_APPROVAL_ONLY = " + (chkUseMinorForFirstRevOnly.Checked ? 1 : 0) + " WHERE ORDER_ID = " + OrderID;
                 if (oTools.ExecuteSQL(oTools.Native, SQL, ref RtnSQL, ref sErrMsg) != 1) throw new Exception(sErrMsg);
 
                 Close();

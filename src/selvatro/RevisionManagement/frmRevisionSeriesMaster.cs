@@ -266,7 +266,7 @@ namespace RevisionManagement
 			
 			try
 			{
-				oQryInfo[0] = "*, Select ISNULL(max(INTERNAL_REV_NO),0) from REV_SERIES_DTL_MSTR WHERE REV_SERIES_ID=" + this.iRevisionSeriesID;
+				oQryInfo[0] = "*, Select max(INTERNAL_REV_NO) from REV_SERIES_DTL_MSTR WHERE REV_SERIES_ID=" + this.iRevisionSeriesID;
 				
 				iReturn = oTools.GetData(oTools.Native, oQryInfo, ref oDsGlob, ref sMsg);
 				if(iReturn != 1)
