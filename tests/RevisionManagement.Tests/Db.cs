@@ -13,12 +13,17 @@ namespace RevisionManagement.Tests
     {
         public static readonly string ConnectionString;
 
+        // Alpha (1): the default series, with minor numbers A/1 and B/2; Numeric (2): 10 without minor.
+        public const string Series = "INSERT INTO REV_SERIES_HDR_MST (REV_SERIES_ID, DESCR, IS_DEFAULT, USE_MINOR) VALUES (1, 'Alpha', 1, 1), (2, 'Numeric', 0, 0);"
+            + " INSERT INTO REV_SERIES_DTL_MSTR VALUES (1, 0, 'A', '1'), (1, 1, 'B', '2'), (2, 0, '10', '0');";
+
         static Db()
         {
             NpgsqlConnectionStringBuilder server = new NpgsqlConnectionStringBuilder(Environment.GetEnvironmentVariable("REVISION_DB")
                 ?? "Host=localhost;Username=revision;Password=revision;Database=revision");
             server.Database = "revision_tests";
             ConnectionString = server.ConnectionString;
+            Environment.SetEnvironmentVariable("REVISION_ADMINS", "tester");
             server.Database = "postgres";
             Exec(server.ConnectionString, "DROP DATABASE IF EXISTS revision_tests WITH (FORCE)");
             Exec(server.ConnectionString, "CREATE DATABASE revision_tests");
@@ -45,6 +50,15 @@ namespace RevisionManagement.Tests
             using (NpgsqlConnection con = new NpgsqlConnection(ConnectionString))
                 new NpgsqlDataAdapter(sql, con).Fill(table);
             return table;
+        }
+
+        // The first column's values.
+        public static object[] Column(string sql)
+        {
+            DataTable table = Rows(sql);
+            object[] values = new object[table.Rows.Count];
+            for (int i = 0; i < values.Length; i++) values[i] = table.Rows[i][0];
+            return values;
         }
 
         static void Exec(string connectionString, string sql)
