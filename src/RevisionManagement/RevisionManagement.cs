@@ -51,7 +51,7 @@ namespace RevisionManagement
         {
             try
             {
-                frmSelectRevSeries FM = new frmSelectRevSeries(ref oTools);
+                frmSelectRevSeries FM = new frmSelectRevSeries(ref oTools, eRevSeries);
                 FM.ShowDialog();
                 roDs = FM.coDs;
                 FM.Dispose();

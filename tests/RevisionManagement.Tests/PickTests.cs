@@ -50,6 +50,8 @@ namespace RevisionManagement.Tests
             Assert.Equal("Doc", listed(() => Api().Get_RevisionSeries(ref ds, ref err)));
             Assert.Equal("Bom", listed(() => Api().Get_RevisionSeries(WBizLogics.CEnum.RevisionSeries.BOMSeries, ref ds, ref err)));
             Assert.Equal("Project", listed(() => Api().Get_RevisionSeries(WBizLogics.CEnum.RevisionSeries.ProjectSeries, ref ds, ref err)));
+            // the kind the class was made with
+            Assert.Equal("Bom", listed(() => new RevisionManagement(ref tools, WBizLogics.CEnum.RevisionSeries.BOMSeries).Get_RevisionSeries(ref ds, ref err)));
         }
 
         [Fact]
