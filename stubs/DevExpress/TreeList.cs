@@ -69,7 +69,6 @@ namespace DevExpress.XtraTreeList
 
         public TreeListNode FocusedNode
         {
-            get { return grid.CurrentRow == null ? null : new TreeListNode(this, grid.CurrentRow.Index); }
             set { if (value != null && grid.Columns.Count > 0) grid.CurrentCell = grid.Rows[value.Id].Cells[0]; }
         }
 
@@ -83,11 +82,6 @@ namespace DevExpress.XtraTreeList
         internal void SetValue(int id, string field, object value)
         {
             view[id].Row[field] = value;
-        }
-
-        internal bool IsSelected(int id)
-        {
-            return id < grid.Rows.Count && grid.Rows[id].Selected;
         }
 
         internal void SetSelected(int id, bool selected)
@@ -284,7 +278,6 @@ namespace DevExpress.XtraTreeList.Nodes
 
         public bool Selected
         {
-            get { return TreeList.IsSelected(Id); }
             set { TreeList.SetSelected(Id, value); }
         }
     }

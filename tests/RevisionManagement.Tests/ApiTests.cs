@@ -10,17 +10,12 @@ namespace RevisionManagement.Tests
         Shared.Tools tools = Db.Tools();
         string err = "";
 
-        RevisionManagement Api()
-        {
-            return new RevisionManagement(ref tools);
-        }
-
         [Fact]
         public void DefaultSeriesComesWithItsNumbers()
         {
             Db.Fresh(Db.Series);
             DataSet ds = null;
-            Assert.Equal(1, Api().Get_DefaultRevisionSeries(ref ds, ref err));
+            Assert.Equal(1, Db.Api(tools).Get_DefaultRevisionSeries(ref ds, ref err));
             Assert.Equal("Alpha", ds.Tables[0].Rows[0]["DESCR"]);
             Assert.Equal(new object[] { "A", "B" }, ds.Tables[1].Rows.Cast<DataRow>().Select(r => r["EXTERNAL_REV_NO"]).OrderBy(v => v));
         }
@@ -30,7 +25,7 @@ namespace RevisionManagement.Tests
         {
             Db.Fresh(Db.Series + "UPDATE REV_SERIES_HDR_MST SET IS_DEFAULT = 0;");
             DataSet ds = null;
-            Assert.Equal(-1, Api().Get_DefaultRevisionSeries(ref ds, ref err));
+            Assert.Equal(-1, Db.Api(tools).Get_DefaultRevisionSeries(ref ds, ref err));
             Assert.Equal("Default revision series is not yet defined", err);
         }
 
@@ -39,7 +34,7 @@ namespace RevisionManagement.Tests
             int id = 0;
             string name = "";
             bool useMinor = false;
-            Assert.Equal(1, Api().Get_RevisionSeriesMapping(order, ref id, ref name, ref useMinor, ref firstApproval, ref mapping, ref err));
+            Assert.Equal(1, Db.Api(tools).Get_RevisionSeriesMapping(order, ref id, ref name, ref useMinor, ref firstApproval, ref mapping, ref err));
             Assert.Equal(order == 10 ? "Alpha" : "Numeric", name);
             Assert.Equal(order == 10, useMinor);
             return id;
@@ -75,13 +70,13 @@ namespace RevisionManagement.Tests
             Db.Fresh(Db.Series + "INSERT INTO ORDER_MASTER (ORDER_ID, DOC_REV_SERIES_ID) VALUES (10, 1), (20, NULL);"
                 + " INSERT INTO DP_LEVEL_DOC VALUES (100, 1), (200, NULL);");
             bool attached = false;
-            Assert.Equal(1, Api().IsRevisionSeriesAttachedWithOrder(10, ref attached, ref err));
+            Assert.Equal(1, Db.Api(tools).IsRevisionSeriesAttachedWithOrder(10, ref attached, ref err));
             Assert.True(attached);
-            Api().IsRevisionSeriesAttachedWithOrder(20, ref attached, ref err);
+            Db.Api(tools).IsRevisionSeriesAttachedWithOrder(20, ref attached, ref err);
             Assert.False(attached);
-            Assert.Equal(1, Api().IsRevisionSeriesAttachedWithGenealogy(100, ref attached, ref err));
+            Assert.Equal(1, Db.Api(tools).IsRevisionSeriesAttachedWithGenealogy(100, ref attached, ref err));
             Assert.True(attached);
-            Api().IsRevisionSeriesAttachedWithGenealogy(200, ref attached, ref err);
+            Db.Api(tools).IsRevisionSeriesAttachedWithGenealogy(200, ref attached, ref err);
             Assert.False(attached);
         }
 
@@ -91,7 +86,7 @@ namespace RevisionManagement.Tests
         int Next(int doc, Shared.Enumerators.Document.ReviseSource source, ref string userRevNo)
         {
             int major = 0, minor = 0, newRevNo = 0;
-            Assert.Equal(doc == 1000 ? 1 : -1, Api().Get_NextRevisionDetails(doc, source, ref major, ref minor, ref userRevNo, ref newRevNo, ref err));
+            Assert.Equal(doc == 1000 ? 1 : -1, Db.Api(tools).Get_NextRevisionDetails(doc, source, ref major, ref minor, ref userRevNo, ref newRevNo, ref err));
             return newRevNo;
         }
 
@@ -122,7 +117,7 @@ namespace RevisionManagement.Tests
         {
             Db.Fresh(Db.Series + Documents);
             string code = "";
-            Assert.Equal(1, Api().Get_MajorRevisionNumberMappForApproval(2000, ref code, ref err));
+            Assert.Equal(1, Db.Api(tools).Get_MajorRevisionNumberMappForApproval(2000, ref code, ref err));
             Assert.Equal("B", code);
         }
 
@@ -130,7 +125,7 @@ namespace RevisionManagement.Tests
         {
             string userRevNo = "";
             int series = 0;
-            Assert.Equal(1, Api().Get_FirstUserRevisionNumber(order, ref userRevNo, ref series, ref err));
+            Assert.Equal(1, Db.Api(tools).Get_FirstUserRevisionNumber(order, ref userRevNo, ref series, ref err));
             Assert.Equal(expectedSeries, series);
             return userRevNo;
         }
@@ -157,9 +152,9 @@ namespace RevisionManagement.Tests
             Db.Fresh(Db.Series + "INSERT INTO DP_LEVEL_DOC VALUES (100, 2), (200, NULL);");
             string userRevNo = "";
             int series = 0;
-            Assert.Equal(1, Api().Get_FirstUserRevisionNumber_Genealogy(100, ref userRevNo, ref series, ref err));
+            Assert.Equal(1, Db.Api(tools).Get_FirstUserRevisionNumber_Genealogy(100, ref userRevNo, ref series, ref err));
             Assert.Equal(new object[] { "10", 2 }, new object[] { userRevNo, series });
-            Assert.Equal(1, Api().Get_FirstUserRevisionNumber_Genealogy(200, ref userRevNo, ref series, ref err));
+            Assert.Equal(1, Db.Api(tools).Get_FirstUserRevisionNumber_Genealogy(200, ref userRevNo, ref series, ref err));
             Assert.Equal(new object[] { "A", 1 }, new object[] { userRevNo, series });
         }
     }

@@ -37,6 +37,11 @@ namespace RevisionManagement.Tests
             return new Shared.Tools(ConnectionString) { ApplicationName = "RevisionManagement", LoginName = "tester" };
         }
 
+        public static RevisionManagement Api(Shared.Tools tools)
+        {
+            return new RevisionManagement(ref tools);
+        }
+
         // Empties the tables, puts back SYS_CONFIG's defaults, then runs the given SQL.
         public static void Fresh(string sql = "")
         {

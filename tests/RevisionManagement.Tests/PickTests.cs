@@ -12,11 +12,6 @@ namespace RevisionManagement.Tests
     {
         Shared.Tools tools = Db.Tools();
 
-        RevisionManagement Api()
-        {
-            return new RevisionManagement(ref tools);
-        }
-
         [Fact]
         public void PicksDocumentSeries()
         {
@@ -24,7 +19,7 @@ namespace RevisionManagement.Tests
             DataSet ds = null;
             string err = "";
             int rc = 0;
-            Ui.Drive<frmSelectRevSeries>(() => rc = Api().Get_RevisionSeries(ref ds, ref err), form =>
+            Ui.Drive<frmSelectRevSeries>(() => rc = Db.Api(tools).Get_RevisionSeries(ref ds, ref err), form =>
             {
                 Ui.Pick(Ui.Get<TreeList>(form, "xtlRevSeries"), "DESCR", "Numeric");
                 Ui.Click(form, "btnSelect");
@@ -47,9 +42,9 @@ namespace RevisionManagement.Tests
                 Ui.Drive<frmSelectRevSeries>(show, form => names = string.Join(",", Ui.Values(Ui.Get<TreeList>(form, "xtlRevSeries"), "DESCR")));
                 return names;
             };
-            Assert.Equal("Doc", listed(() => Api().Get_RevisionSeries(ref ds, ref err)));
-            Assert.Equal("Bom", listed(() => Api().Get_RevisionSeries(WBizLogics.CEnum.RevisionSeries.BOMSeries, ref ds, ref err)));
-            Assert.Equal("Project", listed(() => Api().Get_RevisionSeries(WBizLogics.CEnum.RevisionSeries.ProjectSeries, ref ds, ref err)));
+            Assert.Equal("Doc", listed(() => Db.Api(tools).Get_RevisionSeries(ref ds, ref err)));
+            Assert.Equal("Bom", listed(() => Db.Api(tools).Get_RevisionSeries(WBizLogics.CEnum.RevisionSeries.BOMSeries, ref ds, ref err)));
+            Assert.Equal("Project", listed(() => Db.Api(tools).Get_RevisionSeries(WBizLogics.CEnum.RevisionSeries.ProjectSeries, ref ds, ref err)));
             // the kind the class was made with
             Assert.Equal("Bom", listed(() => new RevisionManagement(ref tools, WBizLogics.CEnum.RevisionSeries.BOMSeries).Get_RevisionSeries(ref ds, ref err)));
         }
@@ -60,7 +55,7 @@ namespace RevisionManagement.Tests
             Db.Fresh(Db.Series);
             DataSet ds = null;
             string err = "";
-            Ui.Drive<frmSelectRevSeries>(() => Api().Get_RevisionSeries(ref ds, ref err), form =>
+            Ui.Drive<frmSelectRevSeries>(() => Db.Api(tools).Get_RevisionSeries(ref ds, ref err), form =>
             {
                 Ui.Pick(Ui.Get<TreeList>(form, "xtlRevSeries"), "DESCR", "Alpha");
                 LinkLabel link = Ui.Get<LinkLabel>(form, "llblSeriesDefinition");

@@ -9,17 +9,12 @@ namespace RevisionManagement.Tests
     {
         Shared.Tools tools = Db.Tools();
 
-        RevisionManagement Api()
-        {
-            return new RevisionManagement(ref tools);
-        }
-
         [Fact]
         public void ProjectSettingIsSavedForTheProjectsSeries()
         {
             Db.Fresh(Db.Series + "INSERT INTO ORDER_MASTER (ORDER_ID, REV_SERIES_ID) VALUES (10, 1);");
             string err = "";
-            Ui.Drive<frmProjectSettings>(() => Assert.Equal(1, Api().Show_ProjectWiseCustomization(10, 1, ref err)), form =>
+            Ui.Drive<frmProjectSettings>(() => Assert.Equal(1, Db.Api(tools).Show_ProjectWiseCustomization(10, 1, ref err)), form =>
             {
                 Assert.Equal("Alpha", Ui.Get<TextBox>(form, "txtRevisionSeries").Text);
                 Assert.True(Ui.Get<CheckBox>(form, "chkDefaultSeries").Checked);
@@ -31,7 +26,7 @@ namespace RevisionManagement.Tests
             string name = "";
             bool useMinor = false, firstApproval = false;
             DataSet mapping = new DataSet();
-            Assert.Equal(1, Api().Get_RevisionSeriesMapping(10, ref id, ref name, ref useMinor, ref firstApproval, ref mapping, ref err));
+            Assert.Equal(1, Db.Api(tools).Get_RevisionSeriesMapping(10, ref id, ref name, ref useMinor, ref firstApproval, ref mapping, ref err));
             Assert.True(firstApproval);
         }
 
@@ -43,7 +38,7 @@ namespace RevisionManagement.Tests
             Db.Fresh(Db.Series + "INSERT INTO ORDER_MASTER (ORDER_ID, REV_SERIES_ID) VALUES (10, " + series + ");"
                 + "UPDATE SYS_CONFIG SET CAN_CHANGE_REV_IN_ORDER = " + canChange);
             string err = "";
-            Ui.Drive<frmProjectSettings>(() => Api().Show_ProjectWiseCustomization(10, series, ref err),
+            Ui.Drive<frmProjectSettings>(() => Db.Api(tools).Show_ProjectWiseCustomization(10, series, ref err),
                 form => Assert.False(Ui.Get<Button>(form, "btnOk").Enabled));
         }
 
