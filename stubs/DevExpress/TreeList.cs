@@ -109,7 +109,6 @@ namespace DevExpress.XtraTreeList
             {
                 DataColumn field = view.Table.Columns[column.FieldName];
                 if (field == null) continue;
-                RepositoryItemCheckEdit check = column.ColumnEdit as RepositoryItemCheckEdit;
                 DataGridViewColumn gridColumn = new DataGridViewTextBoxColumn();
                 gridColumn.DataPropertyName = field.ColumnName;
                 gridColumn.HeaderText = column.Caption;
@@ -117,7 +116,7 @@ namespace DevExpress.XtraTreeList
                 gridColumn.Tag = column;
                 gridColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
                 // check boxes change through ToggleCheck, other cells where the column allows it
-                gridColumn.ReadOnly = check != null || !CanEdit(column);
+                gridColumn.ReadOnly = column.ColumnEdit is RepositoryItemCheckEdit || !CanEdit(column);
                 if (column.AppearanceCell.Options.UseTextOptions && column.AppearanceCell.TextOptions.HAlignment == HorzAlignment.Center)
                     gridColumn.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
                 grid.Columns.Add(gridColumn);
