@@ -66,12 +66,13 @@ namespace RevisionManagement.Tests
                 Ui.Click(form, "btnAdd");
             });
             Assert.Equal(new object[] { 0, 0, 1 }, Db.Column("SELECT IS_DEFAULT FROM REV_SERIES_HDR_MST ORDER BY REV_SERIES_ID"));
-            Run(form =>
+            List<string> texts = Run(form =>
             {
                 Ui.Pick(Ui.Get<TreeList>(form, "xtlRSM1"), "DESCR", "Numeric");
                 Ui.Get<CheckBox>(form, "chkDefaultRevisionSeries").Checked = true;
                 Ui.Click(form, "btnUpdate");
             });
+            Assert.Equal(new[] { MsgManager.GetMessage("M_309") }, texts);
             Assert.Equal(new object[] { 0, 1, 0 }, Db.Column("SELECT IS_DEFAULT FROM REV_SERIES_HDR_MST ORDER BY REV_SERIES_ID"));
         }
 
