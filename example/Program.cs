@@ -47,7 +47,8 @@ static class Program
                 break;
             case "revision": // J6: revision ORDER_ID ORDER_NO wip|approved
                 frmGetRevisionNo pick = new frmGetRevisionNo(ref tools, int.Parse(args[1]), args[2], args[3] == "wip");
-                pick.ShowDialog();
+                try { pick.ShowDialog(); }
+                catch (Exception ex) { rc = -1; err = ex.Message; break; }
                 Console.WriteLine("IsActionTaken: " + pick.IsActionTaken + ", SelectedMajorNumber: " + pick.SelectedMajorNumber
                     + ", SelectedMinorNumber: " + pick.SelectedMinorNumber + ", SelectedUserRevNumber: " + pick.SelectedUserRevNumber);
                 return 0;
