@@ -66,7 +66,7 @@ namespace RevisionManagement.Tests
             return values;
         }
 
-        static void Exec(string connectionString, string sql)
+        public static void Exec(string connectionString, string sql)
         {
             using (NpgsqlConnection con = new NpgsqlConnection(connectionString))
             {

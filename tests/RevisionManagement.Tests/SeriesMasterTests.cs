@@ -120,6 +120,21 @@ namespace RevisionManagement.Tests
             });
             Assert.Equal(new[] { MsgManager.GetMessage("M_271"), MsgManager.GetMessage("M_7902") }, texts);
             Assert.Equal(2, Series().Rows.Count);
+
+            // a usage check that fails keeps the series as well
+            Db.Exec(Db.ConnectionString, "REVOKE SELECT ON ORDER_MASTER FROM CURRENT_USER");
+            try
+            {
+                texts = Run(form =>
+                {
+                    Ui.Pick(Ui.Get<TreeList>(form, "xtlRSM1"), "DESCR", "Numeric");
+                    Ui.Click(form, "btnDelete");
+                });
+            }
+            finally { Db.Exec(Db.ConnectionString, "GRANT SELECT ON ORDER_MASTER TO CURRENT_USER"); }
+            Assert.Equal(2, texts.Count);
+            Assert.Contains("permission denied", texts[1]);
+            Assert.Equal(2, Series().Rows.Count);
         }
 
         [Fact]

@@ -86,6 +86,7 @@ namespace RevisionManagement
                 if (!(iRetVal == 1))
                 {
                     MessageBox.Show(sMsg, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    return sError;
                 }
             }
             catch (Exception ex)
@@ -123,7 +124,7 @@ namespace RevisionManagement
                 }
                 else
                 {
-                    xtlRSM1.KeyFieldName = "REV_SERIES_Id";
+                    xtlRSM1.KeyFieldName = "REV_SERIES_ID";
                     xtlRSM1.DataSource = oDs.Tables[0].DefaultView;
                     oDs.Tables[0].PrimaryKey = new DataColumn[] { oDs.Tables[0].Columns["REV_SERIES_ID"] };
 
@@ -289,7 +290,7 @@ namespace RevisionManagement
 
                 string sUpdateQry = "UPDATE REV_SERIES_HDR_MST SET DESCR = '" + oTools.CompileSQL(txtCode.Text).Trim() + "', " +
                                     "SRV_ID = " + iSrvId + ", IS_DEFAULT = " + iIsDefault + ", USE_MINOR = " + iUserMinor + ", LAST_EDITED_BY = '" + oTools.CompileSQL(sLogName) +
-                                    " ',LAST_EDITED_ON='" + sSrvDate + "'Where REV_SERIES_ID = " + xtlRSM1.Selection[0]["REV_SERIES_ID"];
+                                    "',LAST_EDITED_ON='" + sSrvDate + "'Where REV_SERIES_ID = " + xtlRSM1.Selection[0]["REV_SERIES_ID"];
 
                 if (chkDefaultRevisionSeries.Checked)
                 {
@@ -353,6 +354,7 @@ namespace RevisionManagement
 
                 if (iRetVal == -1)
                 {
+                    MessageBox.Show(sMsg, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return iRetVal;
                 }
                 if (iRetVal == 1)
@@ -636,6 +638,10 @@ namespace RevisionManagement
                             goto PROC_END;
                         }
                     }
+                    else
+                    {
+                        goto PROC_END;
+                    }
                     fRevisionDeletion();
                     btnClear_Click(sender, e);
                 }
@@ -699,6 +705,7 @@ namespace RevisionManagement
                     sDesc = xtlRSM1.Selection[0]["DESCR"].ToString();
                     frmRevisionSeriesMaster oFrmRevIeSeriesMaster = new frmRevisionSeriesMaster(ref oTools, ref iSerIesId, ref sDesc, iUseMinor);
                     oFrmRevIeSeriesMaster.ShowDialog();
+                    oFrmRevIeSeriesMaster.Dispose();
                 }
             }
             catch (Exception ex)
