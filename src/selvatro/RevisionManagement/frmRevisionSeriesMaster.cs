@@ -392,6 +392,7 @@ namespace RevisionManagement
 					xtlRSM2.MakeNodeVisible(xtlRSM2.Nodes.LastNode);		
 				
 					txtMajor.Focus();									
+					iReturn = 1;
 				}					
 			}
 			catch(Exception err)
@@ -420,6 +421,7 @@ namespace RevisionManagement
                 iReturn = oTools.GetData(oTools.Native, sQry, ref sTemp, ref sMsg);
 				if(iReturn == -1)
 				{
+					MessageBox.Show(sMsg, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 					return iReturn;
 				}
 
@@ -684,12 +686,12 @@ namespace RevisionManagement
 					{
 						MessageBox.Show(WMsg.MsgManager.GetMessage("M_7902"), oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 					}
-					else
+					else if(iReturn > 0)
 					{
 						//To check that only the maximum internal revision can be deleted
 						iReturn = fMax();
 					
-						if(iReturn != 0)
+						if(iReturn == 1)
 						{
 							fRevisionDetailsDeletion();
 							btnClear_Click(sender, e);
