@@ -32,6 +32,7 @@ namespace RevisionManagement
                 fm.RevisionSeriesID = iRevisionSereisID;
                 fm.OrderID = iOrderID;
                 fm.ShowDialog();
+                fm.Dispose();
 
                 return 1;
             }
@@ -254,7 +255,7 @@ namespace RevisionManagement
                 sSql[0] = "*,SELECT IDOC_ID, INT_REV_NO, REV_SERIES_ID, REV_NO_VALUE,REV_NO_INDEX  FROM DOC_INFO WHERE IDOC_ID =" + iDocID;
                 if (oTools.GetData(oTools.Native, sSql, ref oDsDoc, ref ErrorOnFailure) < 1)
                     throw new Exception(ErrorOnFailure);
-                if ((oDsDoc != null && oDsDoc.Tables.Count > 0) || oDsDoc.Tables[0].Rows.Count > 0)
+                if ((oDsDoc != null && oDsDoc.Tables.Count > 0) && oDsDoc.Tables[0].Rows.Count > 0)
                     iRevSeriesId = Convert.ToInt32(oDsDoc.Tables[0].Rows[0]["REV_SERIES_ID"].ToString());
 
                 iRevIdx = Convert.ToInt32(oDsDoc.Tables[0].Rows[0]["REV_NO_INDEX"].ToString());
@@ -383,6 +384,8 @@ namespace RevisionManagement
                         iRevSerId = Convert.ToInt32(oDsProjectRevisionInfo.Tables[0].Rows[0]["REV_SERIES_ID"].ToString().Trim());
                     }
                 }
+                else
+                    throw new Exception("Revision series is not assigned for the given project");
 
                 bool bUseMinorForFirstApprovalOnly = false;
                 if (oDsProjectRevisionInfo.Tables[1].Rows.Count > 0)
@@ -462,13 +465,10 @@ namespace RevisionManagement
                 if (oDsProjectRevisionInfo == null || oDsProjectRevisionInfo.Tables.Count == 0  )
                     throw new Exception("Failed to get revision series details");
 
-                if (oDsProjectRevisionInfo.Tables[0].Rows.Count > 0)
+                if (oDsProjectRevisionInfo.Tables[2].Rows.Count == 0)
                 {
-                     if ((oDsProjectRevisionInfo.Tables[0].Rows[0]["REVISION_SERIES_ID"].ToString().Trim().Equals(string.Empty)) || (Convert.ToInt32(oDsProjectRevisionInfo.Tables[0].Rows[0]["REVISION_SERIES_ID"].ToString().Trim()) < 1))
-                     {
-                         if (Get_DefaultRevisionSeries(ref oDsDefaultGenealogyRev, ref sDefSeries) < 1)
-                             throw new Exception("Default Revision series is unavailable . A Revision series is not assigned to the genealogy.");
-                     }
+                     if (Get_DefaultRevisionSeries(ref oDsDefaultGenealogyRev, ref sDefSeries) < 1)
+                         throw new Exception("Default Revision series is unavailable . A Revision series is not assigned to the genealogy.");
                 }
 
                 bool bUseMinorForFirstApprovalOnly = false;
