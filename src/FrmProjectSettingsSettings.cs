@@ -64,7 +64,7 @@ namespace RevisionManagement
                 string sErrorMsg = string.Empty;
                 if (roCWEIManager.Initialise(Assembly.GetExecutingAssembly().ManifestModule.Name, this.Name, ref oMenuSender, ref sErrorMsg) != 1)
                 {
-
+                    MessageBox.Show(sErrorMsg, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 }
             }
             catch (Exception ex)

@@ -182,6 +182,7 @@ namespace RevisionManagement
                 frmShowRevisionSeries oFrm = new frmShowRevisionSeries(System.Convert.ToInt32(txtRevisionSeries.Tag.ToString()), bUseMinor, ref oTools);
                 oFrm.StartPosition = FormStartPosition.CenterScreen;
                 oFrm.ShowDialog();
+                oFrm.Dispose();
             }
             catch (Exception ex)
             {
@@ -221,6 +222,7 @@ namespace RevisionManagement
         {
             try
             {
+                if (e.CloseReason != CloseReason.UserClosing) return;
                 e.Cancel = true;
                 this.Hide();
             }

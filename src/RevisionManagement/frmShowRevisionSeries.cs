@@ -77,7 +77,7 @@ namespace RevisionManagement
             try
             {
                 oTools.Msg("Initilising...");
-                Cursor.Current = Cursors.Default;
+                Cursor.Current = Cursors.WaitCursor;
                 GetRevSeriesExternal();
 
                 if (this.iUseMinorRevision == 0)
@@ -105,7 +105,7 @@ namespace RevisionManagement
                 }
 
                 oTools.Msg();
-                Cursor.Current = Cursors.WaitCursor;
+                Cursor.Current = Cursors.Default;
 
                 CWEIManager oWEIManager = null;
                 object oFormObject = null;
@@ -114,7 +114,15 @@ namespace RevisionManagement
                 oFormObject = this;
                 oWEIManager.Initialise(System.Reflection.Assembly.GetExecutingAssembly().ManifestModule.Name, this.Name, ref oFormObject, ref sLog);
             }
-            catch { }
+            catch(Exception ex)
+            {
+                try
+                {
+                    oTools.ErrorLog(ex.ToString(), ex.Message, "", this.Name, System.Reflection.Assembly.GetExecutingAssembly().GetName().Name);
+                }
+                catch { }
+                MessageBox.Show(ex.Message, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+            }
         }
 
         private void frmShowRevisionSeries_KeyDown(object sender, KeyEventArgs e)
@@ -201,7 +209,7 @@ namespace RevisionManagement
                     oDsTemp.AcceptChanges();
 
                     xtlExtRev.DataSource = oDsTemp.Tables[0].DefaultView;
-                    xtlExtRev.KeyFieldName = "DUMMY_KEy";
+                    xtlExtRev.KeyFieldName = "DUMMY_KEY";
                 }
             }
             catch(Exception ex)
@@ -285,7 +293,15 @@ namespace RevisionManagement
                 oDsRev.AcceptChanges();
                 this.Close();
             }
-            catch { }
+            catch(Exception ex)
+            {
+                try
+                {
+                    oTools.ErrorLog(ex.ToString(), ex.Message, "", this.Name, System.Reflection.Assembly.GetExecutingAssembly().GetName().Name);
+                }
+                catch { }
+                MessageBox.Show(ex.Message, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+            }
             finally 
             {
                 drSelected = null;

@@ -322,7 +322,7 @@ namespace RevisionManagement
                 else
                 {
                     this.xtlRevSeries.DataSource = oDs1.Tables[0];
-                    this.xtlRevSeries.KeyFieldName = "REV_SERIES_Id";
+                    this.xtlRevSeries.KeyFieldName = "REV_SERIES_ID";
                     oDs1.Tables[0].PrimaryKey = new DataColumn[] { oDs1.Tables[0].Columns["REV_SERIES_ID"] };
 
                     if (this.xtlRevSeries.Nodes.Count > 0)
@@ -600,8 +600,19 @@ namespace RevisionManagement
                 oShowRevisionSeries.Top = this.Top + 75;
                 oShowRevisionSeries.Left = this.Left + 75;
                 oShowRevisionSeries.ShowDialog();
+                oShowRevisionSeries.Dispose();
             }
-            catch { }
+            catch (Exception excep)
+            {
+                try
+                {
+                    oTools.ErrorLog(excep.ToString(), excep.Message, "", this.Name, "RevisionManagement");
+                }
+                catch
+                {
+                }
+                MessageBox.Show(excep.Message, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            }
         }
 
         private void frmSelectRevSeries_KeyDown(object sender, KeyEventArgs e)
