@@ -197,7 +197,7 @@ namespace RevisionManagement
             int iRetVal = -1;
             string sMsg = "";
             string[] sQry;
-            string[] sMsg1 = new string[1];
+            string[] sNoOfRows = new string[1];
             string sSrvDate;
             int iSrvId;
             string sLogName;
@@ -226,7 +226,7 @@ namespace RevisionManagement
                         sQry = new string[1] { sIsDefaultQry };
                     }
 
-                    iRetVal = oTools.ExecuteSQL(oTools.Native, sQry, ref sMsg1, ref sMsg);
+                    iRetVal = oTools.ExecuteSQL(oTools.Native, sQry, ref sNoOfRows, ref sMsg);
 
                     if (iRetVal != 1)
                     {
@@ -378,14 +378,14 @@ namespace RevisionManagement
         {
             int iRetVal = -1;
             string sMsg = "";
-            string[] sMsg1 = new string[1];
+            string[] sNoOfRows = new string[1];
             string[] sQry = new string[1];
 
             try
             {
                 #region Query
                 sQry[0] = " DELETE FROM REV_SERIES_HDR_MST WHERE REV_SERIES_ID=" + System.Convert.ToInt32(xtlRSM1.Selection[0]["REV_SERIES_ID"].ToString());
-                iRetVal = oTools.ExecuteSQL(oTools.Native, sQry, ref sMsg1, ref sMsg);
+                iRetVal = oTools.ExecuteSQL(oTools.Native, sQry, ref sNoOfRows, ref sMsg);
 
                 if (iRetVal != 1)
                 {
@@ -447,7 +447,7 @@ namespace RevisionManagement
         {
             oTools.Msg("Initilising...");
             System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
-            Shared.WidowsXP.XPVisualize((System.Windows.Forms.Form)this);
+            Shared.WidowsXP.XPVisualize(this);
 
             int iRet = -1;
             string sMsg = "";
@@ -480,7 +480,7 @@ namespace RevisionManagement
                 string strErrorMessage = string.Empty;
 
                 oCWEIManager = new CWEIManager(ref oTools);
-                olstWindowControls = (object)this;
+                olstWindowControls = this;
                 strErrorMessage = string.Empty;
 
                 if (oCWEIManager.Initialise(System.Reflection.Assembly.GetExecutingAssembly().ManifestModule.Name, this.Name,
@@ -689,7 +689,7 @@ namespace RevisionManagement
         {
             try
             {
-                int iSerIesId = 0;
+                int iSeriesId = 0;
                 int iUseMinor = 0;
                 string sDesc = string.Empty;
 
@@ -700,12 +700,12 @@ namespace RevisionManagement
                 }
                 if (xtlRSM1.Selection.Count > 0)
                 {
-                    iSerIesId = int.Parse(xtlRSM1.Selection[0]["REV_SERIES_ID"].ToString());
+                    iSeriesId = int.Parse(xtlRSM1.Selection[0]["REV_SERIES_ID"].ToString());
                     iUseMinor = int.Parse(xtlRSM1.Selection[0]["USE_MINOR"].ToString());
                     sDesc = xtlRSM1.Selection[0]["DESCR"].ToString();
-                    frmRevisionSeriesMaster oFrmRevIeSeriesMaster = new frmRevisionSeriesMaster(ref oTools, ref iSerIesId, ref sDesc, iUseMinor);
-                    oFrmRevIeSeriesMaster.ShowDialog();
-                    oFrmRevIeSeriesMaster.Dispose();
+                    frmRevisionSeriesMaster oFrmRevisionSeriesMaster = new frmRevisionSeriesMaster(ref oTools, ref iSeriesId, ref sDesc, iUseMinor);
+                    oFrmRevisionSeriesMaster.ShowDialog();
+                    oFrmRevisionSeriesMaster.Dispose();
                 }
             }
             catch (Exception ex)

@@ -410,7 +410,7 @@ namespace RevisionManagement
 		{
 			string[] sQry = new string[1];
 			int iReturn = -1;
-			DataSet sTemp = new DataSet();
+			DataSet oDsCount = new DataSet();
 			string sMsg = "";
 			
 			try
@@ -418,7 +418,7 @@ namespace RevisionManagement
                 sQry[0] = "*,SELECT COUNT(*) AS ICOUNT FROM      ORDER_MASTER WHERE REV_SERIES_ID =" + iRvid;
 
 
-                iReturn = oTools.GetData(oTools.Native, sQry, ref sTemp, ref sMsg);
+                iReturn = oTools.GetData(oTools.Native, sQry, ref oDsCount, ref sMsg);
 				if(iReturn == -1)
 				{
 					MessageBox.Show(sMsg, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -427,7 +427,7 @@ namespace RevisionManagement
 
 				if(iReturn == 1)
 				{
-                    iCount = Convert.ToInt32(sTemp.Tables[0].Rows[0]["ICOUNT"].ToString());
+                    iCount = Convert.ToInt32(oDsCount.Tables[0].Rows[0]["ICOUNT"].ToString());
 				}
 			}
 			catch(Exception errMsg)
@@ -446,14 +446,14 @@ namespace RevisionManagement
 		{
 			int		iReturn    = -1;
 			int     iMaxValue  =  0; 
-			int     intHandle  =  0;
+			int     iSelectedRevNo  =  0;
 			string	sMsg	  = string.Empty;
 			DataSet oDsMax		    = new DataSet();
 			string[] oQryInfo = new string[1];
 
 			try
 			{
-				intHandle = System.Convert.ToInt32(this.xtlRSM2.Selection[0]["INTERNAL_REV_NO"].ToString());
+				iSelectedRevNo = System.Convert.ToInt32(this.xtlRSM2.Selection[0]["INTERNAL_REV_NO"].ToString());
 
 				oQryInfo[0] = "*,SELECT MAX(INTERNAL_REV_NO) FROM REV_SERIES_DTL_MSTR WHERE REV_SERIES_ID=" + System.Convert.ToInt32(this.xtlRSM2.Selection[0]["REV_SERIES_ID"].ToString());
 
@@ -470,10 +470,10 @@ namespace RevisionManagement
 						iMaxValue = System.Convert.ToInt32(oDsMax.Tables[0].Rows[0][0].ToString());
 					}
 				
-					if(iMaxValue!=intHandle)
+					if(iMaxValue!=iSelectedRevNo)
 					{
 						iReturn = 0;
-						MessageBox.Show(WMsg.MsgManager.GetMessage("M_4636") + intHandle + " is not the maximum", oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+						MessageBox.Show(WMsg.MsgManager.GetMessage("M_4636") + iSelectedRevNo + " is not the maximum", oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 						return iReturn;
 					}
 				}
@@ -551,11 +551,11 @@ namespace RevisionManagement
 				this.txtSeriesName.Text = sRevisionSeriesName;
 				this.txtMajor.Text = "";
 				//enable or disable minor
-				bool val = this.iUseMinorSeries == 1 ? true : false;
-				this.lblMinor.Visible = val;
-				this.txtMinor.Visible = val;
+				bool bUseMinor = this.iUseMinorSeries == 1;
+				this.lblMinor.Visible = bUseMinor;
+				this.txtMinor.Visible = bUseMinor;
 
-				if(!val)
+				if(!bUseMinor)
 				{
 					this.lblMajor.Text = "External Revison Number: *";
 					
