@@ -41,7 +41,7 @@ namespace RevisionManagement
 
         private string SeriesName = string.Empty;
         private bool UseMinor = false;
-        private bool UseMinorOnlyForFirsttApproval = false;
+        private bool UseMinorOnlyForFirstApproval = false;
         private bool IsWIPDocument = true;
         private int SeriesID = 0;
         private DataSet oDsRevisionSeriesMapping = new DataSet();
@@ -85,7 +85,7 @@ namespace RevisionManagement
 
                 RevisionManagement oRevisionManagement = new RevisionManagement(ref oTools);
 
-                if (oRevisionManagement.Get_RevisionSeriesMapping(iOrderID, ref SeriesID, ref SeriesName, ref UseMinor, ref UseMinorOnlyForFirsttApproval, ref oDsRevisionSeriesMapping, ref sErrMsg) != 1)
+                if (oRevisionManagement.Get_RevisionSeriesMapping(iOrderID, ref SeriesID, ref SeriesName, ref UseMinor, ref UseMinorOnlyForFirstApproval, ref oDsRevisionSeriesMapping, ref sErrMsg) != 1)
                     throw new Exception(sErrMsg);
 
                 txtProjectID.Tag = iOrderID;
@@ -94,7 +94,7 @@ namespace RevisionManagement
                 txtRevisionSeries.Tag = SeriesID;
                 txtRevisionSeries.Text = SeriesName;
                 chkAllowMinor.Checked = UseMinor;
-                chkAllowMinorForFirstApproval.Checked = UseMinorOnlyForFirsttApproval;
+                chkAllowMinorForFirstApproval.Checked = UseMinorOnlyForFirstApproval;
 
                 #region Calculate Next Revision
                 DataTable oDtMajor = oDsRevisionSeriesMapping.Tables[0].Copy();
@@ -118,21 +118,21 @@ namespace RevisionManagement
                     lblMinorSeries.Enabled = false;
                     cboMinor.Enabled = false;
                 }
-                else if (IsWIPDocument && UseMinorOnlyForFirsttApproval) // WIP -> Minor Only
+                else if (IsWIPDocument && UseMinorOnlyForFirstApproval) // WIP -> Minor Only
                 {
                     lblMajorSeries.Enabled = false;
                     cboMajor.Enabled = false;
                 }
-                else if (!IsWIPDocument && !UseMinorOnlyForFirsttApproval) // DRA -> Major Only
+                else if (!IsWIPDocument && !UseMinorOnlyForFirstApproval) // DRA -> Major Only
                 {
                     lblMinorSeries.Enabled = false;
                     cboMinor.Enabled = false;
                 }
-                else if (IsWIPDocument && !UseMinorOnlyForFirsttApproval) // WIP -> Major & Minor
+                else if (IsWIPDocument && !UseMinorOnlyForFirstApproval) // WIP -> Major & Minor
                 {
 
                 }
-                else if (!IsWIPDocument && UseMinorOnlyForFirsttApproval) // DRA -> Major Only
+                else if (!IsWIPDocument && UseMinorOnlyForFirstApproval) // DRA -> Major Only
                 {
                     lblMinorSeries.Enabled = false;
                     cboMinor.Enabled = false;
@@ -178,8 +178,8 @@ namespace RevisionManagement
             {
                 oTools.Msg("Initilising...");
                 System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
-                int bUseMinor = ((UseMinor) ? 1 : 0);
-                frmShowRevisionSeries oFrm = new frmShowRevisionSeries(System.Convert.ToInt32(txtRevisionSeries.Tag.ToString()), bUseMinor, ref oTools);
+                int iUseMinor = UseMinor ? 1 : 0;
+                frmShowRevisionSeries oFrm = new frmShowRevisionSeries(System.Convert.ToInt32(txtRevisionSeries.Tag.ToString()), iUseMinor, ref oTools);
                 oFrm.StartPosition = FormStartPosition.CenterScreen;
                 oFrm.ShowDialog();
                 oFrm.Dispose();
@@ -249,25 +249,25 @@ namespace RevisionManagement
                     SelectedMinorNumber = 0;
                     SelectedUserRevNumber = cboMajor.Text.ToString();
                 }
-                else if (IsWIPDocument && UseMinorOnlyForFirsttApproval) // WIP -> Minor Only
+                else if (IsWIPDocument && UseMinorOnlyForFirstApproval) // WIP -> Minor Only
                 {
                     SelectedMajorNumber = 0;
                     SelectedMinorNumber = Convert.ToInt32(cboMinor.SelectedValue);
                     SelectedUserRevNumber = cboMinor.Text.ToString();
                 }
-                else if (!IsWIPDocument && !UseMinorOnlyForFirsttApproval) // DRA -> Major Only
+                else if (!IsWIPDocument && !UseMinorOnlyForFirstApproval) // DRA -> Major Only
                 {
                     SelectedMajorNumber = Convert.ToInt32(cboMajor.SelectedValue);
                     SelectedMinorNumber = 0;
                     SelectedUserRevNumber = cboMajor.Text.ToString();
                 }
-                else if (IsWIPDocument && !UseMinorOnlyForFirsttApproval) // WIP -> Major & Minor
+                else if (IsWIPDocument && !UseMinorOnlyForFirstApproval) // WIP -> Major & Minor
                 {
                     SelectedMajorNumber = Convert.ToInt32(cboMajor.SelectedValue);
                     SelectedMinorNumber = Convert.ToInt32(cboMinor.SelectedValue);
                     SelectedUserRevNumber = cboMajor.Text.ToString() + "." + cboMinor.Text.ToString();
                 }
-                else if (!IsWIPDocument && UseMinorOnlyForFirsttApproval) // DRA -> Major Only
+                else if (!IsWIPDocument && UseMinorOnlyForFirstApproval) // DRA -> Major Only
                 {
                     SelectedMajorNumber = Convert.ToInt32(cboMajor.SelectedValue);
                     SelectedMinorNumber = 0;

@@ -54,7 +54,7 @@ namespace RevisionManagement
             try
             {
                 // Populate Project Wise Members Member Variables
-                GetRevisionSeriesDetais();
+                GetRevisionSeriesDetails();
 
                 // CWEI Manager Configurations
                 Shared.CWEIManager roCWEIManager = null;
@@ -80,35 +80,35 @@ namespace RevisionManagement
                 this.Dispose();
             }
         }
-        private void GetRevisionSeriesDetais()
+        private void GetRevisionSeriesDetails()
         {
             string[] SQL = new string[3];
             string sErrMsg = string.Empty;
-            DataSet RoTempDataSet = new DataSet();
+            DataSet oDsRevisionSeriesDetails = new DataSet();
             SQL[0] = "*, SELECT USE_MINOR_FIRST_APPROVAL_ONLY, CAN_CHANGE_REV_IN_ORDER FROM SYS_CONFIG";
             SQL[1] = "*, SELECT USE_MINOR_FIRST_APPROVAL_ONLY FROM ORDER_MASTER WHERE ORDER_ID = " + OrderID;
             SQL[2] = "*, SELECT DESCR,CASE WHEN CD.REV_SERIES_ID IS  NULL THEN 0 ELSE 1 END IS_DEFAULT, USE_MINOR " +
                      " FROM REV_SERIES_HDR_MST RHM LEFT OUTER JOIN CONFIG_DOC CD " +
                      " ON RHM.REV_SERIES_ID= CD.REV_SERIES_ID WHERE  RHM.REV_SERIES_ID= " + RevisionSeriesID;
 
-            if (oTools.GetData(oTools.Native, SQL, ref RoTempDataSet, ref sErrMsg) != 1)
+            if (oTools.GetData(oTools.Native, SQL, ref oDsRevisionSeriesDetails, ref sErrMsg) != 1)
                 throw new Exception(sErrMsg);
-            if (RoTempDataSet == null ||
-                    RoTempDataSet.Tables.Count == 0 ||
-                     RoTempDataSet.Tables[0].Rows.Count == 0 ||
-                      RoTempDataSet.Tables[2].Rows.Count == 0) throw new Exception("Failed to read revision series details");
+            if (oDsRevisionSeriesDetails == null ||
+                    oDsRevisionSeriesDetails.Tables.Count == 0 ||
+                     oDsRevisionSeriesDetails.Tables[0].Rows.Count == 0 ||
+                      oDsRevisionSeriesDetails.Tables[2].Rows.Count == 0) throw new Exception("Failed to read revision series details");
 
             // General Configurations
-            CanChangeRevisionInOrder = ((Convert.ToInt32(RoTempDataSet.Tables[0].Rows[0]["CAN_CHANGE_REV_IN_ORDER"].ToString().Trim()) == 1) ? true : false);
-            UseMinor = ((Convert.ToInt32(RoTempDataSet.Tables[2].Rows[0]["USE_MINOR"].ToString().Trim()) == 1) ? true : false);
-            IsDefault = ((Convert.ToInt32(RoTempDataSet.Tables[2].Rows[0]["IS_DEFAULT"].ToString().Trim()) == 1) ? true : false);
+            CanChangeRevisionInOrder = Convert.ToInt32(oDsRevisionSeriesDetails.Tables[0].Rows[0]["CAN_CHANGE_REV_IN_ORDER"].ToString().Trim()) == 1;
+            UseMinor = Convert.ToInt32(oDsRevisionSeriesDetails.Tables[2].Rows[0]["USE_MINOR"].ToString().Trim()) == 1;
+            IsDefault = Convert.ToInt32(oDsRevisionSeriesDetails.Tables[2].Rows[0]["IS_DEFAULT"].ToString().Trim()) == 1;
 
             // Project Wise Configurations
             IsProjectWiseSettingsApplied = false;
 
             chkDefaultSeries.Checked = IsDefault;
             chkUseMinorSeries.Checked = UseMinor;
-            txtRevisionSeries.Text = RoTempDataSet.Tables[2].Rows[0]["DESCR"].ToString().Trim();
+            txtRevisionSeries.Text = oDsRevisionSeriesDetails.Tables[2].Rows[0]["DESCR"].ToString().Trim();
 
             if (!CanChangeRevisionInOrder || !UseMinor)
             {
@@ -121,8 +121,8 @@ namespace RevisionManagement
                 btnOk.Enabled = true;
             }
 
-            if (RoTempDataSet.Tables[1].Rows.Count > 0) IsProjectWiseSettingsApplied = true;
-            if (IsProjectWiseSettingsApplied) chkUseMinorForFirstRevOnly.Checked = RoTempDataSet.Tables[1].Rows[0]["USE_MINOR_FIRST_APPROVAL_ONLY"].ToString().Equals("1");
+            if (oDsRevisionSeriesDetails.Tables[1].Rows.Count > 0) IsProjectWiseSettingsApplied = true;
+            if (IsProjectWiseSettingsApplied) chkUseMinorForFirstRevOnly.Checked = oDsRevisionSeriesDetails.Tables[1].Rows[0]["USE_MINOR_FIRST_APPROVAL_ONLY"].ToString().Equals("1");
             else chkUseMinorForFirstRevOnly.CheckState = CheckState.Indeterminate;
 
             if (!UseMinor) chkUseMinorForFirstRevOnly.CheckState = CheckState.Indeterminate;
@@ -133,8 +133,8 @@ namespace RevisionManagement
             {
                 oTools.Msg("Initilizing...");
                 System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
-                int bUseMinor = ((chkUseMinorSeries.Checked) ? 1 : 0);
-                frmShowRevisionSeries oFrm = new frmShowRevisionSeries(RevisionSeriesID, bUseMinor, ref oTools);
+                int iUseMinor = chkUseMinorSeries.Checked ? 1 : 0;
+                frmShowRevisionSeries oFrm = new frmShowRevisionSeries(RevisionSeriesID, iUseMinor, ref oTools);
                 oFrm.StartPosition = FormStartPosition.CenterScreen;
                 oFrm.ShowDialog();
             }

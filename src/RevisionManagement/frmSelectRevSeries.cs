@@ -37,7 +37,7 @@ namespace RevisionManagement
         public DataSet coDs;
 
         private System.ComponentModel.IContainer components = null;
-        private DataSet oDs1 = null;
+        private DataSet oDsRevSeries = null;
 
 		#endregion
 
@@ -310,7 +310,7 @@ namespace RevisionManagement
                         "( SELECT DISTINCT REV_SERIES_ID FROM REV_SERIES_DTL_MSTR) " +
                         " ORDER BY DESCR";
                 }
-                iRetVal = oTools.GetData(oTools.Native, sQuery, ref oDs1, ref sMsg);
+                iRetVal = oTools.GetData(oTools.Native, sQuery, ref oDsRevSeries, ref sMsg);
              
              
                
@@ -321,9 +321,9 @@ namespace RevisionManagement
                 }
                 else
                 {
-                    this.xtlRevSeries.DataSource = oDs1.Tables[0];
+                    this.xtlRevSeries.DataSource = oDsRevSeries.Tables[0];
                     this.xtlRevSeries.KeyFieldName = "REV_SERIES_ID";
-                    oDs1.Tables[0].PrimaryKey = new DataColumn[] { oDs1.Tables[0].Columns["REV_SERIES_ID"] };
+                    oDsRevSeries.Tables[0].PrimaryKey = new DataColumn[] { oDsRevSeries.Tables[0].Columns["REV_SERIES_ID"] };
 
                     if (this.xtlRevSeries.Nodes.Count > 0)
                     {
@@ -369,11 +369,11 @@ namespace RevisionManagement
                 }
                 else
                 {
-                    this.coDs = oDs1.Clone();
+                    this.coDs = oDsRevSeries.Clone();
                     foreach (object c in this.xtlRevSeries.Selection)
                     {
                         oTrlstNode = (DevExpress.XtraTreeList.Nodes.TreeListNode)c;
-                        oDr = oDs1.Tables[0].Rows.Find(oTrlstNode["REV_SERIES_ID"].ToString());
+                        oDr = oDsRevSeries.Tables[0].Rows.Find(oTrlstNode["REV_SERIES_ID"].ToString());
                         if (oDr == null)
                         {
                             continue;
@@ -523,8 +523,8 @@ namespace RevisionManagement
         {
             try
             {
-                Point iPoint = new Point(oMEA.X, oMEA.Y);
-                DevExpress.XtraTreeList.TreeListHitInfo oHit = this.xtlRevSeries.CalcHitInfo(iPoint);
+                Point oPoint = new Point(oMEA.X, oMEA.Y);
+                DevExpress.XtraTreeList.TreeListHitInfo oHit = this.xtlRevSeries.CalcHitInfo(oPoint);
                 if (oHit.HitInfoType == DevExpress.XtraTreeList.HitInfoType.Cell && oMEA.Clicks == 2)
                 {
                     if (this.xtlRevSeries.Selection.Count > 0)
@@ -532,13 +532,13 @@ namespace RevisionManagement
                         try
                         {
 
-                            this.coDs = oDs1.Clone();
+                            this.coDs = oDsRevSeries.Clone();
                             DevExpress.XtraTreeList.Nodes.TreeListNode oTrlstNode;
                             DataRow oDr;
                             foreach (object c in this.xtlRevSeries.Selection)
                             {
                                 oTrlstNode = (DevExpress.XtraTreeList.Nodes.TreeListNode)c;
-                                oDr = oDs1.Tables[0].Rows.Find(oTrlstNode["REV_SERIES_ID"].ToString());
+                                oDr = oDsRevSeries.Tables[0].Rows.Find(oTrlstNode["REV_SERIES_ID"].ToString());
                                 if (oDr == null)
                                 {
                                     continue;
