@@ -407,8 +407,7 @@ namespace RevisionManagement
                     if (oDsProjectRevisionInfo.Tables[3].Rows.Count == 0 || oDsProjectRevisionInfo.Tables[3].Rows[0]["USE_MINOR"].ToString().Trim().Equals(string.Empty))
                         throw new Exception("Revision series settings are missing");
 
-                    bool blnUseMinor = false;
-                    blnUseMinor = Convert.ToInt32(oDsProjectRevisionInfo.Tables[3].Rows[0]["USE_MINOR"].ToString()) == 1;
+                    bool blnUseMinor = Convert.ToInt32(oDsProjectRevisionInfo.Tables[3].Rows[0]["USE_MINOR"].ToString()) == 1;
 
                     if (oDsProjectRevisionInfo.Tables[4].Rows.Count > 0)
                     {
@@ -450,7 +449,7 @@ namespace RevisionManagement
             try
             {
                 string[] sSql = new string[5];
-                DataSet oDsProjectRevisionInfo = new DataSet();
+                DataSet oDsGenealogyRevisionInfo = new DataSet();
                 DataSet oDsDefaultGenealogyRev = new DataSet();
                 string sDefSeries = "";
 
@@ -459,41 +458,40 @@ namespace RevisionManagement
                 sSql[2] = "*, SELECT REV_SERIES_HDR_MST.USE_MINOR FROM DP_LEVEL_DOC INNER JOIN REV_SERIES_HDR_MST ON DP_LEVEL_DOC.REVISION_SERIES_ID = REV_SERIES_HDR_MST.REV_SERIES_ID WHERE DP_LEVEL_DOC.Geno_Key = " + iGenoKey;
                 sSql[3] = "*, SELECT REV_SERIES_DTL_MSTR.EXTERNAL_REV_NO, REV_SERIES_DTL_MSTR.EXTERNAL_REV_NO_MINOR FROM DP_LEVEL_DOC INNER JOIN REV_SERIES_HDR_MST ON DP_LEVEL_DOC.REVISION_SERIES_ID = REV_SERIES_HDR_MST.REV_SERIES_ID INNER JOIN REV_SERIES_DTL_MSTR ON REV_SERIES_HDR_MST.REV_SERIES_ID = REV_SERIES_DTL_MSTR.REV_SERIES_ID WHERE DP_LEVEL_DOC.Geno_Key = " + iGenoKey + " AND REV_SERIES_DTL_MSTR.INTERNAL_REV_NO = 0";
 
-                if (oTools.GetData(oTools.Native, sSql, ref oDsProjectRevisionInfo, ref ErrorOnFailure) < 1)
+                if (oTools.GetData(oTools.Native, sSql, ref oDsGenealogyRevisionInfo, ref ErrorOnFailure) < 1)
                     throw new Exception(ErrorOnFailure);
 
-                if (oDsProjectRevisionInfo == null || oDsProjectRevisionInfo.Tables.Count == 0  )
+                if (oDsGenealogyRevisionInfo == null || oDsGenealogyRevisionInfo.Tables.Count == 0  )
                     throw new Exception("Failed to get revision series details");
 
-                if (oDsProjectRevisionInfo.Tables[2].Rows.Count == 0)
+                if (oDsGenealogyRevisionInfo.Tables[2].Rows.Count == 0)
                 {
                      if (Get_DefaultRevisionSeries(ref oDsDefaultGenealogyRev, ref sDefSeries) < 1)
                          throw new Exception("Default Revision series is unavailable . A Revision series is not assigned to the genealogy.");
                 }
 
                 bool bUseMinorForFirstApprovalOnly = false;
-                if (oDsProjectRevisionInfo.Tables[1].Rows.Count > 0)
+                if (oDsGenealogyRevisionInfo.Tables[1].Rows.Count > 0)
                 {
-                    if (oDsProjectRevisionInfo.Tables[1].Rows.Count > 0 && !oDsProjectRevisionInfo.Tables[1].Rows[0]["USE_MINOR_FIRST_APPROVAL_ONLY"].ToString().Equals(string.Empty))
-                        bUseMinorForFirstApprovalOnly = Convert.ToInt32(oDsProjectRevisionInfo.Tables[1].Rows[0]["USE_MINOR_FIRST_APPROVAL_ONLY"].ToString()) == 1;
+                    if (oDsGenealogyRevisionInfo.Tables[1].Rows.Count > 0 && !oDsGenealogyRevisionInfo.Tables[1].Rows[0]["USE_MINOR_FIRST_APPROVAL_ONLY"].ToString().Equals(string.Empty))
+                        bUseMinorForFirstApprovalOnly = Convert.ToInt32(oDsGenealogyRevisionInfo.Tables[1].Rows[0]["USE_MINOR_FIRST_APPROVAL_ONLY"].ToString()) == 1;
                 }
 
-                if (oDsProjectRevisionInfo.Tables[2].Rows.Count > 0)
+                if (oDsGenealogyRevisionInfo.Tables[2].Rows.Count > 0)
                 {
-                    if (oDsProjectRevisionInfo.Tables[2].Rows.Count == 0 || oDsProjectRevisionInfo.Tables[2].Rows[0]["USE_MINOR"].ToString().Trim().Equals(string.Empty))
+                    if (oDsGenealogyRevisionInfo.Tables[2].Rows.Count == 0 || oDsGenealogyRevisionInfo.Tables[2].Rows[0]["USE_MINOR"].ToString().Trim().Equals(string.Empty))
                         throw new Exception("Revision series settings are missing");
 
-                    bool blnUseMinor = false;
-                    blnUseMinor = Convert.ToInt32(oDsProjectRevisionInfo.Tables[2].Rows[0]["USE_MINOR"].ToString()) == 1;
+                    bool blnUseMinor = Convert.ToInt32(oDsGenealogyRevisionInfo.Tables[2].Rows[0]["USE_MINOR"].ToString()) == 1;
 
-                    if (oDsProjectRevisionInfo.Tables[3].Rows.Count > 0)
+                    if (oDsGenealogyRevisionInfo.Tables[3].Rows.Count > 0)
                     {
-                        if (oDsProjectRevisionInfo.Tables[3].Rows.Count == 0 || oDsProjectRevisionInfo.Tables[3].Rows[0]["EXTERNAL_REV_NO"].ToString().Trim().Equals(string.Empty) || oDsProjectRevisionInfo.Tables[3].Rows[0]["EXTERNAL_REV_NO_MINOR"].ToString().Trim().Equals(string.Empty))
+                        if (oDsGenealogyRevisionInfo.Tables[3].Rows.Count == 0 || oDsGenealogyRevisionInfo.Tables[3].Rows[0]["EXTERNAL_REV_NO"].ToString().Trim().Equals(string.Empty) || oDsGenealogyRevisionInfo.Tables[3].Rows[0]["EXTERNAL_REV_NO_MINOR"].ToString().Trim().Equals(string.Empty))
                             throw new Exception("Revision series is not yet populated");
 
-                        string sMajor = oDsProjectRevisionInfo.Tables[3].Rows[0]["EXTERNAL_REV_NO"].ToString().Trim();
-                        string sMinor = oDsProjectRevisionInfo.Tables[3].Rows[0]["EXTERNAL_REV_NO_MINOR"].ToString().Trim();
-                        int iRevSerId = Convert.ToInt32(oDsProjectRevisionInfo.Tables[0].Rows[0]["REVISION_SERIES_ID"].ToString().Trim());
+                        string sMajor = oDsGenealogyRevisionInfo.Tables[3].Rows[0]["EXTERNAL_REV_NO"].ToString().Trim();
+                        string sMinor = oDsGenealogyRevisionInfo.Tables[3].Rows[0]["EXTERNAL_REV_NO_MINOR"].ToString().Trim();
+                        int iRevSerId = Convert.ToInt32(oDsGenealogyRevisionInfo.Tables[0].Rows[0]["REVISION_SERIES_ID"].ToString().Trim());
                         string strDivider = ".";
 
                         if ((bUseMinorForFirstApprovalOnly) && (blnUseMinor))

@@ -247,31 +247,31 @@ namespace RevisionManagement
                 {
                     SelectedMajorNumber = Convert.ToInt32(cboMajor.SelectedValue);
                     SelectedMinorNumber = 0;
-                    SelectedUserRevNumber = cboMajor.Text.ToString();
+                    SelectedUserRevNumber = cboMajor.Text;
                 }
                 else if (IsWIPDocument && UseMinorOnlyForFirstApproval) // WIP -> Minor Only
                 {
                     SelectedMajorNumber = 0;
                     SelectedMinorNumber = Convert.ToInt32(cboMinor.SelectedValue);
-                    SelectedUserRevNumber = cboMinor.Text.ToString();
+                    SelectedUserRevNumber = cboMinor.Text;
                 }
                 else if (!IsWIPDocument && !UseMinorOnlyForFirstApproval) // DRA -> Major Only
                 {
                     SelectedMajorNumber = Convert.ToInt32(cboMajor.SelectedValue);
                     SelectedMinorNumber = 0;
-                    SelectedUserRevNumber = cboMajor.Text.ToString();
+                    SelectedUserRevNumber = cboMajor.Text;
                 }
                 else if (IsWIPDocument && !UseMinorOnlyForFirstApproval) // WIP -> Major & Minor
                 {
                     SelectedMajorNumber = Convert.ToInt32(cboMajor.SelectedValue);
                     SelectedMinorNumber = Convert.ToInt32(cboMinor.SelectedValue);
-                    SelectedUserRevNumber = cboMajor.Text.ToString() + "." + cboMinor.Text.ToString();
+                    SelectedUserRevNumber = cboMajor.Text + "." + cboMinor.Text;
                 }
                 else if (!IsWIPDocument && UseMinorOnlyForFirstApproval) // DRA -> Major Only
                 {
                     SelectedMajorNumber = Convert.ToInt32(cboMajor.SelectedValue);
                     SelectedMinorNumber = 0;
-                    SelectedUserRevNumber = cboMajor.Text.ToString();
+                    SelectedUserRevNumber = cboMajor.Text;
                 }
                 txtGeneratedRevNo.Text = SelectedUserRevNumber;
             }

@@ -244,7 +244,7 @@ namespace RevisionManagement
 
                     DataRow oDr = oDs.Tables[0].NewRow();
                     oDr["REV_SERIES_ID"] = iMax;
-                    oDr["DESCR"] = txtCode.Text.ToString().Trim();
+                    oDr["DESCR"] = txtCode.Text.Trim();
                     oDr["IS_DEFAULT"] = chkDefaultRevisionSeries.Checked ? 1 : 0;
                     oDr["USE_MINOR"] = chkUseMinorRevisionSeries.Checked ? 1 : 0;
                     oDs.Tables[0].Rows.Add(oDr);
@@ -322,7 +322,7 @@ namespace RevisionManagement
                 }
 
                 DataRow oDr = oDs.Tables[0].Rows.Find(xtlRSM1.Selection[0].GetValue("REV_SERIES_ID"));
-                oDr["DESCR"] = txtCode.Text.ToString().Trim();
+                oDr["DESCR"] = txtCode.Text.Trim();
                 oDr["IS_DEFAULT"] = chkDefaultRevisionSeries.Checked ? 1 : 0;
                 oDr["USE_MINOR"] = chkUseMinorRevisionSeries.Checked ? 1 : 0;
                 oDs.AcceptChanges();
@@ -521,7 +521,7 @@ namespace RevisionManagement
             oTools.Msg("Saving class details...");
             System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
 
-            if (oTools.CompileSQL(txtCode.Text.ToString().Trim()) == "")
+            if (oTools.CompileSQL(txtCode.Text.Trim()) == "")
             {
                 System.Windows.Forms.MessageBox.Show(MsgManager.GetMessage("M_2989"), oTools.ApplicationName, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
                 txtCode.Focus();
@@ -547,7 +547,7 @@ namespace RevisionManagement
             oTools.Msg("Saving data...");
             System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
 
-            if (oTools.CompileSQL(txtCode.Text.ToString().Trim()) == "")
+            if (oTools.CompileSQL(txtCode.Text.Trim()) == "")
             {
                 System.Windows.Forms.MessageBox.Show(MsgManager.GetMessage("M_2989"), oTools.ApplicationName, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
                 txtCode.Focus();

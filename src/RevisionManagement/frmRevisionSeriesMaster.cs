@@ -365,7 +365,7 @@ namespace RevisionManagement
 				if(this.iUseMinorSeries == 0)
 					value = iMaxValue.ToString();
 				else
-					value = this.txtMinor.Text.ToString();
+					value = this.txtMinor.Text;
 
 				sSql[0] = "INSERT INTO REV_SERIES_DTL_MSTR (REV_SERIES_ID, INTERNAL_REV_NO, EXTERNAL_REV_NO, EXTERNAL_REV_NO_MINOR) VALUES(" +
 					this.iRevisionSeriesID + "," + iMaxValue + ",'" +
@@ -380,7 +380,7 @@ namespace RevisionManagement
 					DataRow oDr = oDs.Tables[0].NewRow();
 					oDr["REV_SERIES_ID"]   = this.iRevisionSeriesID;
 					oDr["INTERNAL_REV_NO"] = iMaxValue;
-					oDr["EXTERNAL_REV_NO"] = this.txtMajor.Text.ToString().Trim();
+					oDr["EXTERNAL_REV_NO"] = this.txtMajor.Text.Trim();
                     oDr["EXTERNAL_REV_NO_MINOR"] = value;
 					oDs.Tables[0].Rows.Add(oDr);
 					oDs.AcceptChanges();
@@ -587,7 +587,7 @@ namespace RevisionManagement
 			oTools.Msg("Saving class details...");
 			Cursor.Current = Cursors.WaitCursor;
 
-            if (this.oTools.CompileSQL(this.txtMajor.Text.ToString()) == "")
+            if (this.oTools.CompileSQL(this.txtMajor.Text) == "")
             {
                 MessageBox.Show(WMsg.MsgManager.GetMessage("M_2974"), oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 this.txtMajor.Focus();

@@ -184,7 +184,7 @@ namespace RevisionManagement
                     {
                         if (!this.sSelectedID.Equals(string.Empty))
                         {
-                            DataRow[] rowsselect = oDsTemp.Tables[0].Select("EXTERNAL_REV_NO IN (" + this.sSelectedID.ToString() + ")");
+                            DataRow[] rowsselect = oDsTemp.Tables[0].Select("EXTERNAL_REV_NO IN (" + this.sSelectedID + ")");
 
                             if (rowsselect.Length > 0)
                             {
@@ -268,8 +268,7 @@ namespace RevisionManagement
                 {
                     if (this.xtlExtRev.Selection.Count > 0)
                     {
-                        DataTable dtRevSeries = null;
-                        dtRevSeries = ((DataView)xtlExtRev.Selection[0].TreeList.DataSource).ToTable().Clone();
+                        DataTable dtRevSeries = ((DataView)xtlExtRev.Selection[0].TreeList.DataSource).ToTable().Clone();
                         foreach (TreeListNode node in this.xtlExtRev.Selection)
                         {
                             dtRevSeries.ImportRow(((DataView)node.TreeList.DataSource).ToTable().Rows[node.Id]);
