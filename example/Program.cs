@@ -25,60 +25,60 @@ static class Program
         DataSet ds = null;
         switch (command)
         {
-            case "series": // J1, J2 from its Series button
+            case "series": // revision series master; its Series button opens the numbers
                 new frmRevisionSeriesHeader(ref tools).ShowDialog();
                 return 0;
-            case "select": // J3: document series, or select bom / select project
+            case "select": // pick document series, or select bom / select project
                 rc = args.Length < 2 ? api.Get_RevisionSeries(ref ds, ref err)
                     : api.Get_RevisionSeries(args[1] == "bom" ? WBizLogics.CEnum.RevisionSeries.BOMSeries : WBizLogics.CEnum.RevisionSeries.ProjectSeries, ref ds, ref err);
                 break;
-            case "show": // J4 view: show SERIES_ID USE_MINOR
+            case "show": // show SERIES_ID USE_MINOR
                 new frmShowRevisionSeries(int.Parse(args[1]), int.Parse(args[2]), ref tools).ShowDialog();
                 return 0;
-            case "report": // J4 report: report PROJECT_IDS "'A','B'"
-            case "single": // J4 single: single PROJECT_ID
+            case "report": // report PROJECT_IDS "'A','B'"
+            case "single": // single PROJECT_ID
                 string selected = args.Length > 2 ? args[2] : "";
                 frmShowRevisionSeries show = new frmShowRevisionSeries(ref tools, ref selected, command == "report", args[1], command == "single");
                 show.ShowDialog();
                 ds = show.oDsRev;
                 break;
-            case "project": // J5: project ORDER_ID SERIES_ID
+            case "project": // project ORDER_ID SERIES_ID
                 rc = api.Show_ProjectWiseCustomization(int.Parse(args[1]), int.Parse(args[2]), ref err);
                 break;
-            case "revision": // J6: revision ORDER_ID ORDER_NO wip|approved
+            case "revision": // revision ORDER_ID ORDER_NO wip|approved
                 frmGetRevisionNo pick = new frmGetRevisionNo(ref tools, int.Parse(args[1]), args[2], args[3] == "wip");
                 try { pick.ShowDialog(); }
                 catch (Exception ex) { rc = -1; err = ex.Message; break; }
                 Console.WriteLine("IsActionTaken: " + pick.IsActionTaken + ", SelectedMajorNumber: " + pick.SelectedMajorNumber
                     + ", SelectedMinorNumber: " + pick.SelectedMinorNumber + ", SelectedUserRevNumber: " + pick.SelectedUserRevNumber);
                 return 0;
-            case "default": // J7
+            case "default":
                 ds = new DataSet();
                 rc = api.Get_DefaultRevisionSeries(ref ds, ref err);
                 break;
-            case "mapping": // J8: mapping ORDER_ID
+            case "mapping": // mapping ORDER_ID
                 string name = "";
                 bool useMinor = false, firstApproval = false;
                 ds = new DataSet();
                 rc = api.Get_RevisionSeriesMapping(int.Parse(args[1]), ref id, ref name, ref useMinor, ref firstApproval, ref ds, ref err);
                 Console.WriteLine("SeriesID: " + id + ", SeriesName: " + name + ", UseMinor: " + useMinor + ", UseMinorOnlyForFirstApproval: " + firstApproval);
                 break;
-            case "attached": // J9: attached order|genealogy ID
+            case "attached": // attached order|genealogy ID
                 rc = args[1] == "order" ? api.IsRevisionSeriesAttachedWithOrder(int.Parse(args[2]), ref attached, ref err)
                     : api.IsRevisionSeriesAttachedWithGenealogy(int.Parse(args[2]), ref attached, ref err);
                 Console.WriteLine("RevisionSeriesAttached: " + attached);
                 break;
-            case "next": // J10: next DOC_ID new|revise
+            case "next": // next DOC_ID new|revise
                 int major = 0, minor = 0;
                 rc = api.Get_NextRevisionDetails(int.Parse(args[1]), args[2] == "new" ? Shared.Enumerators.Document.ReviseSource.SaveAsNewVersion : 0,
                     ref major, ref minor, ref text, ref id, ref err);
                 Console.WriteLine("Major: " + major + ", Minor: " + minor + ", UserRevNo: " + text + ", NewRevNo: " + id);
                 break;
-            case "approval": // J11: approval DOC_ID
+            case "approval": // approval DOC_ID
                 rc = api.Get_MajorRevisionNumberMappForApproval(int.Parse(args[1]), ref text, ref err);
                 Console.WriteLine("RevisionCode: " + text);
                 break;
-            case "first": // J12: first order|genealogy ID
+            case "first": // first order|genealogy ID
                 rc = args[1] == "order" ? api.Get_FirstUserRevisionNumber(int.Parse(args[2]), ref text, ref id, ref err)
                     : api.Get_FirstUserRevisionNumber_Genealogy(int.Parse(args[2]), ref text, ref id, ref err);
                 Console.WriteLine("UserRevNo: " + text + ", RevSeriesId: " + id);

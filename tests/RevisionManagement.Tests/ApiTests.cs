@@ -4,7 +4,7 @@ using Xunit;
 
 namespace RevisionManagement.Tests
 {
-    // J7 to J12: the RevisionManagement class's answers.
+    // The RevisionManagement class's answers.
     public class ApiTests
     {
         Shared.Tools tools = Db.Tools();

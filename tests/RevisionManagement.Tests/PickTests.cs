@@ -7,7 +7,7 @@ using Xunit;
 
 namespace RevisionManagement.Tests
 {
-    // J3: pick revision series; J4: show a series' numbers.
+    // Pick revision series; show a series' numbers.
     public class PickTests
     {
         Shared.Tools tools = Db.Tools();

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace RevisionManagement.Tests
 {
-    // J5: project-wise customisation; J6: the revision number for a document of a project.
+    // Project-wise customisation; the revision number for a document of a project.
     public class ProjectTests
     {
         Shared.Tools tools = Db.Tools();

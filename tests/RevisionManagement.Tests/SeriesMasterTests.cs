@@ -8,7 +8,7 @@ using Xunit;
 
 namespace RevisionManagement.Tests
 {
-    // J1: the revision series master.
+    // The revision series master.
     public class SeriesMasterTests
     {
         Shared.Tools tools = Db.Tools();

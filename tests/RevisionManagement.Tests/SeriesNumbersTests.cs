@@ -6,7 +6,7 @@ using Xunit;
 
 namespace RevisionManagement.Tests
 {
-    // J2: the revision numbers of one series, as J1's Series button opens them.
+    // The revision numbers of one series, as the series master's Series button opens them.
     public class SeriesNumbersTests
     {
         Shared.Tools tools = Db.Tools();
